@@ -1,0 +1,6 @@
+public enum PowerUpType
+{
+    Slow,
+    Fast,
+    Random
+}
