@@ -193,8 +193,8 @@ public static class Program
                 "reloadSound", Clip("Reload"), "shootButton", Add<ShootButton>(shoot, "image", shoot.AddComponent<Image>()));
             ship.AddComponent<AudioSource>();
             Collider(ship, 0.4f);
-            GameObject left = Make("Left" + p, -2, y * 1.15f, controlsObject.transform);
-            GameObject right = Make("Right" + p, 2, y * 1.15f, controlsObject.transform);
+            GameObject left = Make("Left" + p, -2, y * 1.15f, controlsObject.transform).AddComponent<Button>().gameObject;
+            GameObject right = Make("Right" + p, 2, y * 1.15f, controlsObject.transform).AddComponent<Button>().gameObject;
             controls.Add(("left " + p, left, () => TouchController.Instance.OnLeftDown(p), () => TouchController.Instance.OnLeftUp(p)));
             controls.Add(("right " + p, right, () => TouchController.Instance.OnRightDown(p), () => TouchController.Instance.OnRightUp(p)));
             controls.Add(("shoot " + p, shoot, () => TouchController.Instance.OnShootDown(p), () => TouchController.Instance.OnShootUp(p)));

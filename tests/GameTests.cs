@@ -224,6 +224,8 @@ public class GameTests
         Type("wait 0.5");
         Assert.Equal(-1, shot.GetComponent<IBullet>().GetOwner());
         Assert.NotEqual(0, shot.position.x);
+        Type("wait 19.5");
+        Assert.NotNull(FindEnding("Box(Clone)"));
     }
 
     [Fact]
