@@ -40,7 +40,7 @@ public static class Program
         if (words.Length == 2 && words[0] == "wait" && float.TryParse(words[1], out float seconds) && seconds >= 0)
             for (int i = (int)Math.Round(seconds / FrameTime); i > 0; i--)
                 Engine.Frame(FrameTime);
-        else if ((words.FirstOrDefault() == "down" || words.FirstOrDefault() == "up") && player
+        else if (player && (words[0] == "down" || words[0] == "up")
                  && new[] { "ready", "left", "right", "shoot" }.Contains(words[1]))
             Touch(command, words[0] == "down");
         else if (words.Length == 3 && words[0] == "tap" && (words[1] == "0" || words[1] == "1") && int.TryParse(words[2], out int cell) && cell >= 0)
@@ -58,11 +58,8 @@ public static class Program
     // A touch on a control that is not shown does nothing.
     static void Touch(string command, bool down)
     {
-        foreach (var control in controls.Where(c => c.command == command && c.button.activeInHierarchy))
-        {
-            (down ? control.down : control.up)?.Invoke();
-            return;
-        }
+        var control = controls.FirstOrDefault(c => c.command == command && c.button.activeInHierarchy);
+        (down ? control.down : control.up)?.Invoke();
     }
 
     static GameObject Make(string name, float x = 0, float y = 0, Transform parent = null, bool active = true)
