@@ -119,7 +119,7 @@ namespace UnityEngine
                         UI.Text x => $" text \"{x.text}\" alpha {x.color.a:0.00}",
                         UI.Image x => $" fill {x.fillAmount:0.00}",
                         MeshFilter x => " colours" + string.Concat((x.mesh.colors ?? new Color[0]).Select(k =>
-                            $" #{(int)Math.Round(k.r * 255):x2}{(int)Math.Round(k.g * 255):x2}{(int)Math.Round(k.b * 255):x2}{(int)Math.Round(k.a * 255):x2}")),
+                            " #" + string.Concat(new[] { k.r, k.g, k.b, k.a }.Select(v => $"{(int)Math.Round(v * 255):x2}")))),
                         _ => ""
                     };
                 Console.WriteLine(line);
