@@ -94,14 +94,14 @@ public class Bullet : MonoBehaviour, IBullet
 
         if (transform.position.x > GameController.Instance.ScreenRight.position.x)
         {
-            // Reflects the x velocity whenever the shot is past an edge. A bounce makes the shot
-            // unowned, so it can hit either player.
-            velocity = new Vector3(velocity.x * -1, velocity.y, 0f);
+            // Turns the x velocity inward whenever the shot is past an edge. A bounce makes the
+            // shot unowned, so it can hit either player.
+            velocity = new Vector3(-Mathf.Abs(velocity.x), velocity.y, 0f);
             m_owner = -1;
         }
         if (transform.position.x < GameController.Instance.ScreenLeft.position.x)
         {
-            velocity = new Vector3(velocity.x * -1, velocity.y, 0f);
+            velocity = new Vector3(Mathf.Abs(velocity.x), velocity.y, 0f);
             m_owner = -1;
         }
 

@@ -75,8 +75,8 @@ public class GameController : MonoBehaviour {
             }
         }
         // Space starts the match even if the walls are not placed, and it can call StartGame again
-        // after the match has started.
-        if (Input.GetKeyDown(KeyCode.Space))
+        // after the match has started, until the game is over.
+        if (Input.GetKeyDown(KeyCode.Space) && !m_GameOver)
         {
             StartGame();
         }
@@ -125,20 +125,19 @@ public class GameController : MonoBehaviour {
     {
         // Moves round the AudioSources in turn, so overlapping sounds do not cut each other off.
         currentAudioSource = (currentAudioSource + 1) % AudioSources.Length;
-        // The int overload of Random.Range excludes the maximum, so the pitch is always 1 or 2.
-        AudioSources[currentAudioSource].pitch = Random.Range(1, 3);
+        AudioSources[currentAudioSource].pitch = Random.Range(1f, 3f);
         AudioSources[currentAudioSource].PlayOneShot(DestructionSound);
     }
     public void PlayPowerUpSound()
     {
         currentAudioSource = (currentAudioSource + 1) % AudioSources.Length;
-        AudioSources[currentAudioSource].pitch = Random.Range(1, 3);
+        AudioSources[currentAudioSource].pitch = Random.Range(1f, 3f);
         AudioSources[currentAudioSource].PlayOneShot(PowerUpSound);
     }
     public void PlayPlaceSound()
     {
         currentAudioSource = (currentAudioSource + 1) % AudioSources.Length;
-        AudioSources[currentAudioSource].pitch = Random.Range(1, 3);
+        AudioSources[currentAudioSource].pitch = Random.Range(1f, 3f);
         AudioSources[currentAudioSource].PlayOneShot(PlaceSound);
     }
 }

@@ -115,7 +115,7 @@ public class Player : MonoBehaviour {
             // Firing stops the ship, and it then eases back to its target velocity.
             velocity = Vector2.zero;
             shootButton.Shoot();
-            AudioSource.pitch = Random.Range(1, 3);
+            AudioSource.pitch = Random.Range(1f, 3f);
             AudioSource.PlayOneShot(shootSound);
         }
     }
@@ -133,7 +133,7 @@ public class Player : MonoBehaviour {
                 shot = false;
                 reloadTimer = 0f;
                 shootButton.Reload();
-                AudioSource.pitch = Random.Range(1, 3);
+                AudioSource.pitch = Random.Range(1f, 3f);
                 AudioSource.PlayOneShot(reloadSound);
             }
         }

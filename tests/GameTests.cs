@@ -239,6 +239,11 @@ public class GameTests
         Assert.Equal(0, shot.GetComponent<IBullet>().GetOwner());
         Type("wait 1");
         Assert.True(Find("Panel0").activeInHierarchy);
+        // A long frame carries a shot well past the edge, and shorter frames still bring it back.
+        Transform far = Shot(2.9f, 0, -1, 1, 0);
+        Engine.Frame(0.1f);
+        Type("wait 0.5");
+        Assert.True(far.position.x < 3);
     }
 
     [Fact]

@@ -32,7 +32,7 @@ namespace UnityEngine
     {
         public float pitch = 1;
 
-        public void PlayOneShot(AudioClip clip) => Engine.Print($"sound {clip.name} pitch {pitch}");
+        public void PlayOneShot(AudioClip clip) => Engine.Print($"sound {clip.name} pitch {pitch:0.00}");
 
         public void PlayOneShot(AudioClip clip, float volume) => PlayOneShot(clip);
     }

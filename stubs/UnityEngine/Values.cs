@@ -86,6 +86,8 @@ namespace UnityEngine
             t %= 2 * length;
             return length - Math.Abs(t - length);
         }
+
+        public static float Abs(float value) => Math.Abs(value);
     }
 
     public static class Random
@@ -93,6 +95,9 @@ namespace UnityEngine
         static readonly System.Random source = new System.Random();
 
         public static int Range(int min, int max) => source.Next(min, max);
+
+        /// <summary>Any value from min to max, both included.</summary>
+        public static float Range(float min, float max) => min + (float)source.NextDouble() * (max - min);
 
         public static Vector2 insideUnitCircle
         {
