@@ -9,7 +9,7 @@ public class WallGrid : MonoBehaviour {
     public bool Ready;
     [SerializeField]
     private int m_NumberOfBlocks;
-    private int m_BlocksToPlace;
+    private int m_BlocksPlaced;
 
     /// <summary>
     /// Each true result uses up one slot. Once the count reaches the limit, it always returns
@@ -17,9 +17,9 @@ public class WallGrid : MonoBehaviour {
     /// </summary>
     public bool CanPlace()
     {
-        if (m_BlocksToPlace < m_NumberOfBlocks)
+        if (m_BlocksPlaced < m_NumberOfBlocks)
         {
-            m_BlocksToPlace++;
+            m_BlocksPlaced++;
             CheckForReady();
             return true;
         }
@@ -28,13 +28,13 @@ public class WallGrid : MonoBehaviour {
 
     private void CheckForReady()
     {
-        if (m_BlocksToPlace >= m_NumberOfBlocks)
+        if (m_BlocksPlaced >= m_NumberOfBlocks)
         {
-            WallGridElement[] grids = GetComponentsInChildren<WallGridElement>();
-            foreach(WallGridElement grid in grids)
+            WallGridElement[] elements = GetComponentsInChildren<WallGridElement>();
+            foreach(WallGridElement element in elements)
             {
                 // Turns off the placement cells so no more blocks can be placed.
-                grid.TurnOff();
+                element.TurnOff();
             }
             Ready = true;
         }
