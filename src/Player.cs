@@ -10,7 +10,6 @@ public class Player : MonoBehaviour {
     private Vector2 velocity;
     private Vector2 targetVelocity;
     private Vector2 delta;
-    private Vector2 delta1;
 
     [SerializeField]
     private int player;
