@@ -96,7 +96,7 @@ namespace UnityEngine
 
         public static int Range(int min, int max) => source.Next(min, max);
 
-        /// <summary>Any value from min to max, both included.</summary>
+        /// <summary>Any value from min up to max, max itself left out.</summary>
         public static float Range(float min, float max) => min + (float)source.NextDouble() * (max - min);
 
         public static Vector2 insideUnitCircle
